@@ -1,0 +1,12 @@
+namespace SymphonyEngine
+{
+    /// <summary>
+    /// How one scenario image replaces another.
+    /// </summary>
+    public enum ScenarioImageFadeMode
+    {
+        None,
+        Sequential,
+        Cross,
+    }
+}

@@ -1,0 +1,12 @@
+namespace SymphonyEngine
+{
+    /// <summary>
+    /// How fast scenario text is shown.
+    /// </summary>
+    public enum ScenarioTextSpeed
+    {
+        None,
+        Normal,
+        Fast
+    }
+}

@@ -1,0 +1,12 @@
+namespace SymphonyEngine
+{
+    /// <summary>
+    /// ExitTask ends only this task, while ExitApp closes the whole game.
+    /// </summary>
+    public enum TaskReturnVal
+    {
+        None,
+        ExitApp,
+        ExitTask,
+    }
+}
