@@ -75,25 +75,25 @@ namespace SymphonyEngine
             // gamepad up
             if (GamePad.GetState(this.playerIndex).DPad.Up == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.MoveUp;
+                this.statePressed |= (int)InputButton.Up;
             }
 
             // gamepad down
             if (GamePad.GetState(this.playerIndex).DPad.Down == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.MoveDown;
+                this.statePressed |= (int)InputButton.Down;
             }
 
             // gamepad left
             if (GamePad.GetState(this.playerIndex).DPad.Left == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.MoveLeft;
+                this.statePressed |= (int)InputButton.Left;
             }
 
             // gamepad right
             if (GamePad.GetState(this.playerIndex).DPad.Right == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.MoveRight;
+                this.statePressed |= (int)InputButton.Right;
             }
 
             // thumb stick up
@@ -102,73 +102,73 @@ namespace SymphonyEngine
                 // The D-pad and the stick set the same direction bits, so either one, or both
                 // together, give one press. A stick held past the 0.1 dead zone counts the same as
                 // a held D-pad button.
-                this.statePressed |= (int)InputButton.MoveUp;
+                this.statePressed |= (int)InputButton.Up;
             }
 
             // thumb stick down
             if (GamePad.GetState(this.playerIndex).ThumbSticks.Left.Y <= -0.1f)
             {
-                this.statePressed |= (int)InputButton.MoveDown;
+                this.statePressed |= (int)InputButton.Down;
             }
 
             // thumb stick left
             if (GamePad.GetState(this.playerIndex).ThumbSticks.Left.X <= -0.1f)
             {
-                this.statePressed |= (int)InputButton.MoveLeft;
+                this.statePressed |= (int)InputButton.Left;
             }
 
             // thumb stick right
             if (GamePad.GetState(this.playerIndex).ThumbSticks.Left.X >= 0.1f)
             {
-                this.statePressed |= (int)InputButton.MoveRight;
+                this.statePressed |= (int)InputButton.Right;
             }
 
             // A
             if (GamePad.GetState(this.playerIndex).Buttons.A == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.Enter;
+                this.statePressed |= (int)InputButton.A;
             }
 
             // B
             if (GamePad.GetState(this.playerIndex).Buttons.B == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.Escape;
+                this.statePressed |= (int)InputButton.B;
             }
 
             // X
             if (GamePad.GetState(this.playerIndex).Buttons.X == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.Menu;
+                this.statePressed |= (int)InputButton.X;
             }
 
             // Y
             if (GamePad.GetState(this.playerIndex).Buttons.Y == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.Pause;
+                this.statePressed |= (int)InputButton.Y;
             }
 
             // LB
             if (GamePad.GetState(this.playerIndex).Buttons.LeftShoulder == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.LeftTab;
+                this.statePressed |= (int)InputButton.LeftShoulder;
             }
 
             // RB
             if (GamePad.GetState(this.playerIndex).Buttons.RightShoulder == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.RightTab;
+                this.statePressed |= (int)InputButton.RightShoulder;
             }
 
             // Left Stick
             if (GamePad.GetState(this.playerIndex).Buttons.LeftStick == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.LeftThumb;
+                this.statePressed |= (int)InputButton.LeftStick;
             }
 
             // Right Stick
             if (GamePad.GetState(this.playerIndex).Buttons.RightStick == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.RightThumb;
+                this.statePressed |= (int)InputButton.RightStick;
             }
 
             // Start
@@ -180,7 +180,7 @@ namespace SymphonyEngine
             // Back
             if (GamePad.GetState(this.playerIndex).Buttons.Back == ButtonState.Pressed)
             {
-                this.statePressed |= (int)InputButton.Select;
+                this.statePressed |= (int)InputButton.Back;
             }
 
             // Left Trigger

@@ -256,7 +256,7 @@ namespace SymphonyEngine
 						image[ index ].status = ScenarioImageStatus.Fadeout;
 						EnterStatusImage();
 					}
-					else if ( image[ index ].status == ScenarioImageStatus.Null )
+					else if ( image[ index ].status == ScenarioImageStatus.None )
 					{
 						image[ index ].status = ScenarioImageStatus.Fadein;
 						image[ index ].name = name;
@@ -301,7 +301,7 @@ namespace SymphonyEngine
 						EnterStatusImage();
 						scriptPtr++;
 					}
-					else if ( image[ index ].status == ScenarioImageStatus.Null )
+					else if ( image[ index ].status == ScenarioImageStatus.None )
 					{
 						image[ index ].status = ScenarioImageStatus.Fadein;
 						image[ index ].name = name;
@@ -368,7 +368,7 @@ namespace SymphonyEngine
 				int waittime = int.Parse( buffer[ 1 ] );
 				// ScenarioTextSpeed values other than the three listed leave frame as it was. Fast
 				// halves the wait with integer division, e.g. 45 becomes 22.
-				if ( textSpeed == ScenarioTextSpeed.Superfast )
+				if ( textSpeed == ScenarioTextSpeed.None )
 				{
 					frame = 0;
 				}
@@ -840,9 +840,9 @@ namespace SymphonyEngine
 		void EnterStatusImage()
 		{
 			status = ScenarioStatus.Image;
-			// 30 frames for a normal fade and 15 for fast. Superfast sets 0, which finishes the
+			// 30 frames for a normal fade and 15 for fast. None sets 0, which finishes the
 			// fade at once.
-			if ( imageFadeSpeed == ScenarioImageFadeSpeed.Superfast )
+			if ( imageFadeSpeed == ScenarioImageFadeSpeed.None )
 			{
 				frame = 0;
 			}
@@ -967,7 +967,7 @@ namespace SymphonyEngine
 			for ( int i = 0; i < image.Length; i++ )
 			{
 				// クロスフェードモードのフェードアウト用画像の場合
-				if ( imageTmp[ i ].status != ScenarioImageStatus.Null )
+				if ( imageTmp[ i ].status != ScenarioImageStatus.None )
 				{
 					Texture2D texture = imageTexture[ imageTmp[ i ].name ];
 					if ( imageTmp[ i ].status == ScenarioImageStatus.Fadein )
@@ -987,7 +987,7 @@ namespace SymphonyEngine
 					gameCore.drawManager.DrawSprite2D( graphics, content, gameCore.effectSprite2D, texture, imageTmp[ i ].x, imageTmp[ i ].y, imageTmp[ i ].width, imageTmp[ i ].height, 0, 0, texture.Width, texture.Height, colorImage, SpriteAttribute.None );
 				}
 				// 画像のステータスによる処理
-				if ( image[ i ].status != ScenarioImageStatus.Null )
+				if ( image[ i ].status != ScenarioImageStatus.None )
 				{
 					Texture2D texture = imageTexture[ image[ i ].name ];
 					if ( image[ i ].status == ScenarioImageStatus.Fadein )

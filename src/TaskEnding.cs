@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 
 namespace SymphonyEngine
 {
@@ -211,7 +210,7 @@ namespace SymphonyEngine
             {
                 byte a = (byte)(gameCore.taskManager.GetFadeParam() * 255);
 
-                gameCore.drawManager.DrawFade(graphics, content, gameCore.effectColor, new Color(0, 0, 0, a));
+                gameCore.drawManager.DrawFade(graphics, content, gameCore.effectColor, new Color(0, 0, 0, (int)a));
             }
         }
 

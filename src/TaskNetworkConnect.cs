@@ -220,7 +220,7 @@ namespace SymphonyEngine
 			// fade parameter; for example 0.5 gives alpha 127.
 			if (gameCore.taskManager.GetStatus() != TaskManagerStatus.None) {
 				byte fade = (byte)(gameCore.taskManager.GetFadeParam() * 255.0f);
-				gameCore.drawManager.DrawFade(graphics, content, gameCore.effectColor, new Microsoft.Xna.Framework.Color(0, 0, 0, fade));
+				gameCore.drawManager.DrawFade(graphics, content, gameCore.effectColor, new Microsoft.Xna.Framework.Color(0, 0, 0, (int)fade));
 			}
 		}
 		public void OnExiting()

@@ -212,7 +212,7 @@ namespace SymphonyEngine
                     var scenarioReturnVal = ScenarioReturnVal.None;
                     // The scenario advances only when no scene-change fade is running, so it
                     // cannot run ahead during a transition.
-                    if (gameCore.taskManager.GetStatus() == TaskStatus.Normal)
+                    if (gameCore.taskManager.GetStatus() == TaskManagerStatus.None)
                     {
                         scenarioReturnVal = scenario.Update(gameTime, graphics, content, soundBank, gameCore, inputManager, audioManager);
                         if (scenarioReturnVal == ScenarioReturnVal.Terminate)
@@ -261,12 +261,12 @@ namespace SymphonyEngine
 
 
             // シーン切り替えフェード
-            if (gameCore.taskManager.GetStatus() != TaskStatus.Normal)
+            if (gameCore.taskManager.GetStatus() != TaskManagerStatus.None)
             {
                 // GetFadeParam is treated as 0..1; for example 0.5 gives alpha 127 after the cast
                 // truncates, and a value above 1 would wrap the byte.
                 byte a = (byte)(gameCore.taskManager.GetFadeParam() * 255);
-                gameCore.drawManager.DrawFade(graphics, content, gameCore.effectColor, new Color(0, 0, 0, a));
+                gameCore.drawManager.DrawFade(graphics, content, gameCore.effectColor, new Color(0, 0, 0, (int)a));
             }
         }
 

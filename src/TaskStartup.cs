@@ -126,7 +126,7 @@ namespace SymphonyEngine
                 // truncates to 127; a parameter outside 0..1 would wrap when cast.
                 byte alpha = (byte)(gameCore.taskManager.GetFadeParam() * 255);
                 gameCore.drawManager.DrawFade(graphics, content, 
-                    gameCore.effectColor, new Color(0, 0, 0, alpha)
+                    gameCore.effectColor, new Color(0, 0, 0, (int)alpha)
                 );
             }
         }

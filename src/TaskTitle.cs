@@ -226,7 +226,7 @@ namespace SymphonyEngine
                 userinterfaceList);
 
             //■フェード処理
-            if (gameCore.taskManager.GetStatus() != TaskStatus.None)
+            if (gameCore.taskManager.GetStatus() != TaskManagerStatus.None)
             {
                 // The fade parameter is taken to lie in 0 to 1; 0.5 gives alpha 127 for the black
                 // overlay.
@@ -235,7 +235,7 @@ namespace SymphonyEngine
                     graphics,
                     content,
                     gameCore.effectColor,
-                    new Color(0, 0, 0, alpha));
+                    new Color(0, 0, 0, (int)alpha));
             }
         }
 
