@@ -58,8 +58,11 @@ namespace SymphonyEngine
 
         public void Start(GraphicsDeviceManager graphics, ContentManager content, SoundBank soundBank, GameCore gameCore)
         {
-            // Cleared on each start so that A can end the screen again on a later visit.
+            // Cleared on each start so that A can end the screen again on a later visit, and the
+            // credits roll again from their first page.
             isExit = false;
+            display = 0;
+            displayFrameCnt = 0;
 
             inputManager.Initialize(gameCore.currentPlayerIndex);
             audioManager.Initialize();

@@ -16,38 +16,39 @@ namespace SymphonyEngine
 			// 押下されたボタンの取得
 			int button_pressed = -1;
 			// Only the first matching button counts, in this order. Decide wins over the rest when
-			// several are pressed in the same frame.
+			// several are pressed in the same frame. The numbers are the panels' inputs: 0 up,
+			// 1 down, 2 left, 3 right, 4 enter, 5 escape; no panel reads 6 and 7.
 			if ( ( inputManager.GetStateDown() & (int)( GameInput.Decide ) ) != 0 )
-			{
-				button_pressed = 0;
-			}
-			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Exit ) ) != 0 )
-			{
-				button_pressed = 1;
-			}
-			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Menu ) ) != 0 )
-			{
-				button_pressed = 2;
-			}
-			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Extra ) ) != 0 )
-			{
-				button_pressed = 3;
-			}
-			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Left ) ) != 0 )
 			{
 				button_pressed = 4;
 			}
-			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Right ) ) != 0 )
+			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Exit ) ) != 0 )
 			{
 				button_pressed = 5;
 			}
-			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Up ) ) != 0 )
+			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Menu ) ) != 0 )
 			{
 				button_pressed = 6;
 			}
-			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Down ) ) != 0 )
+			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Extra ) ) != 0 )
 			{
 				button_pressed = 7;
+			}
+			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Left ) ) != 0 )
+			{
+				button_pressed = 2;
+			}
+			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Right ) ) != 0 )
+			{
+				button_pressed = 3;
+			}
+			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Up ) ) != 0 )
+			{
+				button_pressed = 0;
+			}
+			else if ( ( inputManager.GetStateDown() & (int)( GameInput.Down ) ) != 0 )
+			{
+				button_pressed = 1;
 			}
 
 			// ボタンが押下されていた場合は、アクティブなユーザーインターフェイスへ入力メッセージを送信

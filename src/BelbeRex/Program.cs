@@ -14,6 +14,7 @@ namespace BelbeRex
             // Run blocks until the game exits, so disposal happens only after the last frame.
             using (Game1 game = new Game1())
             {
+                game.Components.Add(new XnaStubs.VirtualGamePad(game));
                 // Run drives the XNA loop: Initialize, LoadContent, then Update and Draw every
                 // frame until Exit.
                 game.Run();
