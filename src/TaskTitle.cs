@@ -35,6 +35,7 @@ namespace SymphonyEngine
         private UserInterfaceList uiMenu;
         private string stringMenu1 = "物語をはじめる";
         private string stringMenu2 = "終了";
+        private string stringMenu3 = "ネットワーク接続";
 
         //------------------------------
         // スタート
@@ -62,11 +63,12 @@ namespace SymphonyEngine
             {
                 uiMenu.SetOwner(uiBridge);
                 uiMenu.SetStatus(UserInterfaceStatus.Show);
-                uiMenu.SetRect(100, 484, 540, 596);
+                uiMenu.SetRect(100, 484, 540, 632);
                 uiMenu.SetTextMode(UserInterfaceList.TextMode.FontDictionary);
                 uiMenu.Clear();
                 uiMenu.Put(stringMenu1);
                 uiMenu.Put(stringMenu2);
+                uiMenu.Put(stringMenu3);
             }
             userinterfaceList.Add(uiMenu);
             UserInterfaceManager.Active(userinterfaceList, uiMenu);
@@ -154,6 +156,19 @@ namespace SymphonyEngine
                     // A null next task together with ExitApp ends the application.
                     gameCore.taskManager.SetNextTask(null);
                     return TaskReturnVal.ExitApp;
+                }
+
+                //■「ネットワーク接続」を選択した場合
+                if (uiCommand == 2)
+                {
+                    //■ＵＩメニュー選択項目の初期化
+                    uiCommand = -1;
+
+                    //■終了フラグ
+                    isExit = true;
+
+                    gameCore.taskManager.SetNextTask(gameCore.taskNetworkConnect);
+                    return TaskReturnVal.ExitTask;
                 }
             }
 
