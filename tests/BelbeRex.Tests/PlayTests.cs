@@ -94,8 +94,9 @@ namespace BelbeRex.Tests
             yield return 10;
             foreach (int f in d.Tap(Buttons.A)) yield return f;
             yield return 130;
-            // Up at the top and a second Down at the bottom leave the cursor where it is.
-            foreach (Buttons button in new[] { Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.A })
+            // Up at the top and a third Down at the bottom leave the cursor where it is; 終了 is
+            // one up from the bottom.
+            foreach (Buttons button in new[] { Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadUp, Buttons.A })
             {
                 foreach (int f in d.Tap(button)) yield return f;
             }
