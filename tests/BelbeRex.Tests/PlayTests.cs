@@ -214,36 +214,32 @@ namespace BelbeRex.Tests
             List<UserInterfaceBase> panels = new List<UserInterfaceBase> { number, text };
             UserInterfaceManager.Active(panels, number);
 
-            // Up adds 1, Left moves to the tens, three more Lefts to the thousands: 1000 more is
-            // held at 500; Right to the hundreds, Down takes 100 off; A hands over 400.
+            // Up adds 1; Left, Up add 10; two Lefts and Up add 1000, held at 500; Right and Down
+            // take 100 off; A hands over 400, B cancels.
             Buttons[] presses = { Buttons.DPadUp, Buttons.DPadLeft, Buttons.DPadUp, Buttons.DPadLeft, Buttons.DPadLeft, Buttons.DPadUp, Buttons.DPadRight, Buttons.DPadDown, Buttons.A, Buttons.B };
-            foreach (Buttons button in presses)
-            {
-                d.pad.Press(button, true);
-                yield return 3;
-                input.Update();
-                UserInterfaceManager.Update(null, null, null, null, d.gameCore, input, panels);
-                d.pad.Press(button, false);
-                yield return 3;
-                input.Update();
-                UserInterfaceManager.Update(null, null, null, null, d.gameCore, input, panels);
-            }
+            foreach (int f in Feed(d, input, panels, presses)) yield return f;
             Assert.Contains("Command 0 400", commands);
             Assert.Contains("Command 2 0", commands);
 
             commands.Clear();
             UserInterfaceManager.Active(panels, text);
-            foreach (Buttons button in new[] { Buttons.A, Buttons.B, Buttons.DPadUp })
-            {
-                d.pad.Press(button, true);
-                yield return 3;
-                input.Update();
-                UserInterfaceManager.Update(null, null, null, null, d.gameCore, input, panels);
-                d.pad.Press(button, false);
-                yield return 3;
-                input.Update();
-            }
+            foreach (int f in Feed(d, input, panels, new[] { Buttons.A, Buttons.B, Buttons.DPadUp })) yield return f;
             Assert.Equal(new[] { "Command 0 0", "Sound 0 0", "Command 1 0", "Sound 0 0" }, commands);
+        }
+
+        // Presses each button on the pad and hands the inputs to the panels, as a task does.
+        static IEnumerable<int> Feed(GameDriver d, InputManager input, List<UserInterfaceBase> panels, Buttons[] presses)
+        {
+            foreach (Buttons button in presses)
+            {
+                foreach (bool down in new[] { true, false })
+                {
+                    d.pad.Press(button, down);
+                    yield return 3;
+                    input.Update();
+                    UserInterfaceManager.Update(null, null, null, null, d.gameCore, input, panels);
+                }
+            }
         }
 
         [Fact]
