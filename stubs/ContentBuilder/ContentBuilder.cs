@@ -30,7 +30,7 @@ static class ContentBuilder
             switch (f[0])
             {
                 case "texture2D":
-                    WriteTexture2D(path, f[2] == "white" ? (byte)255 : (byte)128);
+                    WriteTexture2D(path, f[2] == "white" ? (byte)255 : f[2] == "black" ? (byte)0 : (byte)128);
                     break;
                 case "texture3D":
                     WriteTexture3D(path);

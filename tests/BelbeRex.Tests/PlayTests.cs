@@ -94,9 +94,15 @@ namespace BelbeRex.Tests
             yield return 10;
             foreach (int f in d.Tap(Buttons.A)) yield return f;
             yield return 130;
-            // Up at the top and a third Down at the bottom leave the cursor where it is; 終了 is
-            // one up from the bottom.
-            foreach (Buttons button in new[] { Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadUp, Buttons.A })
+            // Up at the top leaves the black cursor on the first entry's row; Down moves it on.
+            foreach (int f in d.Tap(Buttons.DPadUp)) yield return f;
+            foreach (int f in Look(d)) yield return f;
+            Assert.Equal(0, d.Pixel(500, 510).R);
+            foreach (int f in d.Tap(Buttons.DPadDown)) yield return f;
+            foreach (int f in Look(d)) yield return f;
+            Assert.Equal(128, d.Pixel(500, 510).R);
+            // A third Down at the bottom leaves the cursor where it is; 終了 is one up from the bottom.
+            foreach (Buttons button in new[] { Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadUp, Buttons.A })
             {
                 foreach (int f in d.Tap(button)) yield return f;
             }
