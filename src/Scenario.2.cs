@@ -121,6 +121,7 @@ namespace SymphonyEngine
 			colorImage.A = 255;
 
 			// ユーザインターフェイスの初期化
+			userinterfaceList.Clear();
 			uiBridge = new UserInterfaceBridge( Message );
 			uiSelect = new UserInterfaceList();
 			uiSelect.SetOwner( uiBridge );
@@ -467,7 +468,7 @@ namespace SymphonyEngine
 			else if ( buffer[ 0 ] == "se" )
 			{
 				string name = buffer[ 1 ];
-				if ( name != null )
+				if ( name != "null" )
 				{
 					audioManager.RequestPlay( name );
 				}
@@ -697,6 +698,11 @@ namespace SymphonyEngine
 				expansionCommandData.command = buffer[ 1 ];
 				expansionCommandData.param = buffer[ 2 ];
 				EnterStatusExpansionCommand();
+			}
+			else
+			{
+				// 未知のコマンド（空行・コメント行など）は読み飛ばす
+				scriptPtr++;
 			}
 			return false;
 		}
@@ -1107,9 +1113,17 @@ namespace SymphonyEngine
 				if ( param1 == 0 )
 				{
 					uiSelect.SetStatus( UserInterfaceStatus.None );
-					// param2 is the chosen row index into select. A jump label that is not found
-					// gives -1, which later throws on script[-1].
-					scriptPtr = GetScenarioPointer( select[ param2 ].jump );
+					// param2 is the chosen row index into select. Like jump, a label that is not
+					// found falls through to the line after select.
+					int jump = GetScenarioPointer( select[ param2 ].jump );
+					if ( jump == -1 )
+					{
+						scriptPtr++;
+					}
+					else
+					{
+						scriptPtr = jump;
+					}
 					EnterStatusCommand();
 				}
 			}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -168,6 +169,8 @@ namespace BelbeRex.Tests
             List<string> script = new List<string>
             {
                 "set,$0,7",
+                "",
+                "; 注釈",
                 "add,$1,$0,5",
                 "sub,$2,$1,2",
                 "mul,$3,$2,$0",
@@ -208,7 +211,10 @@ namespace BelbeRex.Tests
                 return calls == 3;
             });
 
-            Assert.Equal(ScenarioReturnVal.None, Run(scenario));
+            // Blank and unknown lines are passed over: the first run returns.
+            Task<ScenarioReturnVal> first = Task.Run(() => Run(scenario));
+            Assert.True(first.Wait(30000));
+            Assert.Equal(ScenarioReturnVal.None, first.Result);
             Assert.Equal(7, scenario.GetMemoryData(0));
             Assert.Equal(12, scenario.GetMemoryData(1));
             Assert.Equal(10, scenario.GetMemoryData(2));
