@@ -129,11 +129,15 @@ namespace SymphonyEngine
             if (listText.Count >= maxLine)
             {
                 string tmp = listText[0];
-                // If the oldest line was only partly revealed, display stays the same, which
-                // shifts the reveal onto the following lines.
+                // If the oldest line was only partly revealed, its revealed characters go with
+                // it, and the reveal goes on from the start of the following line.
                 if (display >= tmp.Length)
                 {
                     display -= tmp.Length;
+                }
+                else
+                {
+                    display = 0;
                 }
                 length -= tmp.Length;
                 listText.Remove(tmp);

@@ -111,6 +111,14 @@ namespace BelbeRex.Tests
 
             message.Clear();
             Assert.True(message.IsDisplayAll());
+
+            // A line dropped while partly shown takes its shown characters with it.
+            message = new TextMessage(1);
+            message.Put("abcd");
+            for (int i = 0; i < 2; i++) message.Update(null);
+            message.Put("e");
+            message.Update(null);
+            Assert.True(message.IsDisplayAll());
         }
 
         [Fact]
