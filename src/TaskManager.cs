@@ -133,10 +133,9 @@ namespace SymphonyEngine
             }
             if (this.status == TaskManagerStatus.FadeIn)
             {
-                // The equality test needs the counter to land exactly on fadeFrame. A fadeFrame
-                // lowered below the current count through SetFadeFrame is never matched, and the
-                // counter keeps climbing.
-                if (this.fadeFrameCnt == this.fadeFrame)
+                // A fadeFrame lowered below the current count through SetFadeFrame ends the fade
+                // at once.
+                if (this.fadeFrameCnt >= this.fadeFrame)
                 {
                     this.fadeFrameCnt = 0;
                     this.status = TaskManagerStatus.None;
@@ -148,7 +147,7 @@ namespace SymphonyEngine
             }
             else if (this.status == TaskManagerStatus.FadeOut)
             {
-                if (this.fadeFrameCnt == this.fadeFrame)
+                if (this.fadeFrameCnt >= this.fadeFrame)
                 {
                     // The old task ends before the next one starts. The swap happens at full fade,
                     // with a parameter of 1, so neither screen is visible at that moment.
@@ -290,8 +289,8 @@ namespace SymphonyEngine
         /// </param>
         public void SetFadeFrame(int fadeFrame)
         {
-            // A new length applied during a fade changes the ratio at once and can leave the
-            // counter above the new length.
+            // A new length applied during a fade changes the ratio at once; a counter left above
+            // the new length ends the fade on the next update.
             this.fadeFrame = fadeFrame;
         }
     }
