@@ -1029,14 +1029,16 @@ namespace SymphonyEngine
         /// <param name="unloadAllContent">すべてのコンテンツの読み込みを解除するかどうか</param>
         public void UnloadGraphicsContent(bool unloadAllContent)
         {
-            // Only the engine, one wave bank and the sound bank are disposed here; ContentManager
-            // assets are left to the content manager.
+            // Only the engine, the two wave banks and the sound bank are disposed here;
+            // ContentManager assets are left to the content manager.
             if (unloadAllContent)
             {
                 // The engine is disposed before the banks that were created from it.
                 audioEngine.Dispose();
                 // Disposes the first wave bank.
                 waveBank.Dispose();
+                // Disposes the streaming wave bank.
+                audioBank.Dispose();
                 // Disposes the sound bank.
                 soundBank.Dispose();
             }
