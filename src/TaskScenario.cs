@@ -167,6 +167,7 @@ namespace SymphonyEngine
             // Sound is stopped before the forced collection so nothing still playing refers to
             // released data.
             audioManager.Stop(soundBank);
+            userinterfaceList.Clear();
 
             // メモリの解放
             System.GC.Collect();
