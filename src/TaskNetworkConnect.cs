@@ -195,10 +195,12 @@ namespace SymphonyEngine
 					if (asyncResult.IsCompleted == true) {
 						try {
 							networkSession = NetworkSession.EndJoin (asyncResult);
+							availableSessions.Dispose ();
 							isExit = true;
 							gameCore.taskManager.SetNextTask (gameCore.taskTitle);
 							return TaskReturnVal.ExitTask;
 						} catch (Exception) {
+							availableSessions.Dispose ();
 							EnterSessionJoinError ();
 						}
 					}
@@ -311,6 +313,7 @@ namespace SymphonyEngine
 							// from availableSessions.
 							EnterSessionJoin(param2);
 						} else if (param1 == 1) {
+							availableSessions.Dispose();
 							EnterConnect();
 						}
 					}
@@ -435,6 +438,7 @@ namespace SymphonyEngine
 				// An index out of range throws inside the try and is shown as a join failure.
 				asyncResult = NetworkSession.BeginJoin(availableSessions[session], null, null);
 			} catch (Exception) {
+				availableSessions.Dispose();
 				EnterSessionJoinError();
 				return;
 			}
