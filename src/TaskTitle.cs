@@ -112,10 +112,10 @@ namespace SymphonyEngine
             //Ｘボタンが押されたときはマーケットプレイスを表示する
             if (Guide.IsTrialMode)
             {
-                // The value 64 is taken as the X button, matching the store notice in Draw. The
+                // X is the button that the store notice in Draw names. The
                 // press is used up even when the player is not signed in, so it does not reach the
                 // menu.
-                if (inputManager.GetStateDown() == 64)
+                if (inputManager.GetStateDown() == (int)InputButton.X)
                 {
                     if (IsSignin(gameCore))
                     {
@@ -295,9 +295,9 @@ namespace SymphonyEngine
                     {
                         audioManager.RequestPlay("se_system_cancel");
                     }
-                    else if (param2 == (int)UserInterfaceListResult.Bottom)
+                    else if (param2 == (int)UserInterfaceListResult.Move)
                     {
-                        // Moving past the bottom of the list plays the cancel sound.
+                        // Moving the cursor plays the cancel sound.
                         audioManager.RequestPlay("se_system_cancel");
                     }
                 }

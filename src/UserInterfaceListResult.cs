@@ -8,6 +8,6 @@ namespace SymphonyEngine
     {
         Decide,
         Cancel,
-        Bottom,
+        Move,
     }
 }
