@@ -243,7 +243,7 @@ namespace SymphonyEngine
 				int width = int.Parse( buffer[ 5 ] );
 				int height = int.Parse( buffer[ 6 ] );
 				// Sequential mode fades the old picture out before the new one fades in. Pointer
-				// not advanced on fade-out, so this same line runs again once the layer is Null
+				// not advanced on fade-out, so this same line runs again once the layer is None
 				// and then starts the fade-in.
 				if ( imageFadeMode == ScenarioImageFadeMode.Sequential )
 				{
@@ -893,10 +893,10 @@ namespace SymphonyEngine
 			// The box grows with at most 4 items. Each row is 36 pixels tall plus a 20-pixel
 			// margin on each side, centered on y=360. Example: 3 items gives top 286 and bottom
 			// 434.
-			int height2 = select.Count;
-			if ( height2 > 4 )
+			int rowCount = select.Count;
+			if ( rowCount > 4 )
 			{
-				height2 = 4;
+				rowCount = 4;
 			}
 
 			uiSelect.Clear();
@@ -904,7 +904,7 @@ namespace SymphonyEngine
 			{
 				uiSelect.Put( select[ i ].caption );
 			}
-			uiSelect.SetRect( (1280 - 640) / 2, 360 - height2 * 36 / 2 - 20, 960, 360 + height2 * 36 / 2 + 20 );
+			uiSelect.SetRect( (1280 - 640) / 2, 360 - rowCount * 36 / 2 - 20, 960, 360 + rowCount * 36 / 2 + 20 );
 			uiSelect.SetStatus( UserInterfaceStatus.Show );
 
 			UserInterfaceManager.Active( userinterfaceList, uiSelect );

@@ -62,34 +62,34 @@ namespace SymphonyEngine
 			uiBridge = new UserInterfaceBridge(Message);
 			// Centre of a 1280x720 screen; each panel rectangle is built as centre plus or minus
 			// half its size.
-			int cw = 640;
-			int ch = 360;
+			int centerX = 640;
+			int centerY = 360;
 			uiMessage = new UserInterfaceText();
 			uiMessage.SetOwner(uiBridge);
 			uiMessage.SetStatus(UserInterfaceStatus.None);
-			uiMessage.SetRect(cw - 500, ch - 56, cw + 500, ch + 56);
+			uiMessage.SetRect(centerX - 500, centerY - 56, centerX + 500, centerY + 56);
 			uiMessage.SetTextMode(UserInterfaceText.TextMode.FontDictionary);
 			uiHelp = new UserInterfaceText();
 			uiHelp.SetOwner(uiBridge);
 			uiHelp.SetStatus(UserInterfaceStatus.None);
-			uiHelp.SetRect(cw - 400, ch + 100 - 38, cw + 400, ch + 100 + 38);
+			uiHelp.SetRect(centerX - 400, centerY + 100 - 38, centerX + 400, centerY + 100 + 38);
 			uiHelp.SetTextMode(UserInterfaceText.TextMode.FontDictionary);
 			uiMatch = new UserInterfaceList();
 			uiMatch.SetOwner(uiBridge);
 			uiMatch.SetStatus(UserInterfaceStatus.None);
-			uiMatch.SetRect(cw - 200, ch - 74, cw + 200, ch + 74);
+			uiMatch.SetRect(centerX - 200, centerY - 74, centerX + 200, centerY + 74);
 			uiMatch.SetTextMode(UserInterfaceList.TextMode.FontDictionary);
 			uiConnect = new UserInterfaceList();
 			uiConnect.SetOwner(uiBridge);
 			uiConnect.SetStatus(UserInterfaceStatus.None);
-			uiConnect.SetRect(cw - 200, ch - 56, cw + 200, ch + 56);
+			uiConnect.SetRect(centerX - 200, centerY - 56, centerX + 200, centerY + 56);
 			uiConnect.SetTextMode(UserInterfaceList.TextMode.FontDictionary);
 			uiSession = new UserInterfaceList();
 			uiSession.SetOwner(uiBridge);
 			uiSession.SetStatus(UserInterfaceStatus.None);
 			// 328 pixels high gives (328 - 40) / 36 = 8 visible session rows before the list
 			// scrolls.
-			uiSession.SetRect(cw - 200, ch - 164, cw + 200, ch + 164);
+			uiSession.SetRect(centerX - 200, centerY - 164, centerX + 200, centerY + 164);
 			uiSession.SetTextMode(UserInterfaceList.TextMode.FontDictionary);
 			userinterfaceList.Add(uiMessage);
 			userinterfaceList.Add(uiHelp);
@@ -100,8 +100,8 @@ namespace SymphonyEngine
 			// Active is given the whole list so only one panel takes input.
 			UserInterfaceManager.Active(userinterfaceList, uiMatch);
 			sessionType = NetworkSessionType.SystemLink;
-			bool s = IsSignin(gameCore);
-			if (s == false){
+			bool isSignin = IsSignin(gameCore);
+			if (isSignin == false){
 				EnterSignin();
 			} else {
 				EnterMatch();
@@ -130,13 +130,13 @@ namespace SymphonyEngine
 			if (Microsoft.Xna.Framework.GamerServices.Guide.IsVisible == true) {
 				return TaskReturnVal.None;
 			}
-			bool s = false;
+			bool isSignin = false;
 			if (isExit == false) {
-				s = IsSignin (gameCore);
+				isSignin = IsSignin (gameCore);
 				// Losing sign-in at any later step, including while a create, find or join is
 				// pending, drops back to the sign-in prompt. EnterSignin clears asyncResult, so
 				// that pending operation is never ended.
-				if (uiStep != TaskNetworkConnectStep.Signin && s == false) {
+				if (uiStep != TaskNetworkConnectStep.Signin && isSignin == false) {
 					EnterSignin ();
 				}
 				// UI update runs before the switch so a command sent during this frame is acted on
@@ -145,7 +145,7 @@ namespace SymphonyEngine
 				switch (uiStep) {
 				case TaskNetworkConnectStep.Signin:
 					// Sign-in through the guide is picked up by polling here, not by a callback.
-					if (s == true) {
+					if (isSignin == true) {
 						EnterMatch ();
 					}
 					if (uiCommand == 0) {
@@ -425,18 +425,18 @@ namespace SymphonyEngine
 			uiSession.Clear();
 			// Rows are added in collection order so a row index maps straight back into
 			// availableSessions.
-			foreach (AvailableNetworkSession s in availableSessions) {
-				uiSession.Put(s.HostGamertag);
+			foreach (AvailableNetworkSession session in availableSessions) {
+				uiSession.Put(session.HostGamertag);
 			}
 			uiSession.SetStatus(UserInterfaceStatus.Show);
 			UserInterfaceManager.Active(userinterfaceList, uiSession);
 			uiStep = TaskNetworkConnectStep.SessionSelect;
 		}
-		private void EnterSessionJoin(int session)
+		private void EnterSessionJoin(int sessionIndex)
 		{
 			try {
 				// An index out of range throws inside the try and is shown as a join failure.
-				asyncResult = NetworkSession.BeginJoin(availableSessions[session], null, null);
+				asyncResult = NetworkSession.BeginJoin(availableSessions[sessionIndex], null, null);
 			} catch (Exception) {
 				availableSessions.Dispose();
 				EnterSessionJoinError();
@@ -468,10 +468,10 @@ namespace SymphonyEngine
 		}
 		private bool IsSignin(GameCore gameCore)
 		{
-			foreach (Microsoft.Xna.Framework.GamerServices.SignedInGamer signin in Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers) {
+			foreach (Microsoft.Xna.Framework.GamerServices.SignedInGamer gamer in Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers) {
 				// The player must be on Live. A local-only profile on the right pad still counts
 				// as signed out.
-				if (signin.PlayerIndex == gameCore.currentPlayerIndex && signin.IsSignedInToLive == true) {
+				if (gamer.PlayerIndex == gameCore.currentPlayerIndex && gamer.IsSignedInToLive == true) {
 					return true;
 				}
 			}

@@ -113,7 +113,7 @@ namespace SymphonyEngine
 		}
 		public override void Message(UserInterfaceMessage message, UserInterfaceBase userinterface, int param1, int param2)
 		{
-			bool s = false;
+			bool isMoved = false;
 			base.Message(message, userinterface, param1, param2);
 			if (message == UserInterfaceMessage.Size) {
 				x[0] = left + 8;
@@ -139,34 +139,34 @@ namespace SymphonyEngine
 						if (param1 == 0) {
 							if (select > 0) {
 								--select;
-								s = true;
+								isMoved = true;
 							}
 						} else if (param1 == 1) {
 							if (select < item.Count - 1) {
 								++select;
-								s = true;
+								isMoved = true;
 							}
 						}
 					} else {
 						if (param1 == 0) {
 							if (select > 0) {
 								--select;
-								s = true;
+								isMoved = true;
 							} else if (display > 0) {
 								--display;
-								s = true;
+								isMoved = true;
 							}
 						} else if (param1 == 1) {
 							if (select < displayMax - 1) {
 								++select;
-								s = true;
+								isMoved = true;
 							} else if (display < item.Count - displayMax) {
 								++display;
-								s = true;
+								isMoved = true;
 							}
 						}
 					}
-					if (s == true) {
+					if (isMoved == true) {
 						// Sent only when the cursor or the window actually moved, so no sound
 						// plays at either end of the list.
 						SendMessage(UserInterfaceMessage.Command, 2, select + display);
