@@ -23,13 +23,13 @@ namespace SymphonyEngine
             {
                 // Each value must be "textureID,u,v" as three integers; fewer parts or non-numbers
                 // throw while the dictionary is built.
-                value = item.Value.ToString().Split(',');
-                tmp.textureID = int.Parse(value[0].ToString());
-                tmp.textureU = int.Parse(value[1].ToString());
-                tmp.textureV = int.Parse(value[2].ToString());
+                value = item.Value.Split(',');
+                tmp.textureID = int.Parse(value[0]);
+                tmp.textureU = int.Parse(value[1]);
+                tmp.textureV = int.Parse(value[2]);
                 // Writing by indexer lets a later entry with the same key replace an earlier one
                 // instead of throwing.
-                this.fontDictionary[item.Key.ToString()] = tmp;
+                this.fontDictionary[item.Key] = tmp;
             }
         }
 

@@ -125,7 +125,7 @@ namespace SymphonyEngine
                         return TaskReturnVal.ExitTask;
                     }
 
-                    displayColor.A = (byte)255;
+                    displayColor.A = 255;
                 }
                 else
                 {
@@ -140,7 +140,7 @@ namespace SymphonyEngine
                         // waits for A.
                         if (display == (listCredit.Length - 1))
                         {
-                            displayColor.A = (byte)(255);
+                            displayColor.A = 255;
                         }
                         else
                         {
@@ -151,7 +151,7 @@ namespace SymphonyEngine
                     }
                     else
                     {
-                        displayColor.A = (byte)(255);
+                        displayColor.A = 255;
                     }
 
                     // The counter reaches displayFrame itself, so each page lasts displayFrame + 1
@@ -171,7 +171,7 @@ namespace SymphonyEngine
             else
             {
                 // Text is hidden while the task manager fades in or out.
-                displayColor.A = (byte)(0);
+                displayColor.A = 0;
             }
 
             // Queued audio requests are run every frame, including the frames lost to a task
