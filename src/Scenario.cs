@@ -1068,26 +1068,26 @@ namespace SymphonyEngine
 			{
 				if ( param1 == 0 )		// ステータス（ボタン用）
 				{
-					if ( param2 == 0 )
+					if ( param2 == (int)UserInterfaceMoveResult.Decide )
 					{
 						audioManager.RequestPlay( "se_system_ok" );
 					}
-					else if ( param2 == 1 )
+					else if ( param2 == (int)UserInterfaceMoveResult.Cancel )
 					{
 						audioManager.RequestPlay( "se_system_cancel" );
 					}
 				}
 				else if ( param1 == 1 )			// カーソル用
 				{
-					if ( param2 == 0 )
+					if ( param2 == (int)UserInterfaceListResult.Decide )
 					{
 						audioManager.RequestPlay( "se_system_ok" );
 					}
-					else if ( param2 == 1 )
+					else if ( param2 == (int)UserInterfaceListResult.Cancel )
 					{
 						audioManager.RequestPlay( "se_system_cancel" );
 					}
-					else if ( param2 == 2 )
+					else if ( param2 == (int)UserInterfaceListResult.Move )
 					{
 						audioManager.RequestPlay( "se_system_cancel" );
 					}

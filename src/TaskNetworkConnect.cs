@@ -234,21 +234,21 @@ namespace SymphonyEngine
 			int param1,
 			int param2)
 		{
-			// Sound messages: param2 0 plays ok, 1 plays cancel; a cursor move (param1 1, param2
-			// 2) also uses the cancel sound.
+			// Sound messages: Decide plays ok, Cancel plays cancel; a list's cursor Move also uses
+			// the cancel sound.
 			if (message == UserInterfaceMessage.Sound) {
 				if (param1 == 0) {
-					if (param2 == 0) {
+					if (param2 == (int)UserInterfaceMoveResult.Decide) {
 						audioManager.RequestPlay("se_system_ok");
-					} else if (param2 == 1) {
+					} else if (param2 == (int)UserInterfaceMoveResult.Cancel) {
 						audioManager.RequestPlay("se_system_cancel");
 					}
 				} else if (param1 == 1) {
-					if (param2 == 0) {
+					if (param2 == (int)UserInterfaceListResult.Decide) {
 						audioManager.RequestPlay("se_system_ok");
-					} else if (param2 == 1) {
+					} else if (param2 == (int)UserInterfaceListResult.Cancel) {
 						audioManager.RequestPlay("se_system_cancel");
-					} else if (param2 == 2) {
+					} else if (param2 == (int)UserInterfaceListResult.Move) {
 						audioManager.RequestPlay("se_system_cancel");
 					}
 				}

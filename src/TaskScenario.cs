@@ -289,12 +289,12 @@ namespace SymphonyEngine
                 // サウンド
                 if (param1 == 0)
                 {
-                    if (param2 == 0)
+                    if (param2 == (int)UserInterfaceMoveResult.Decide)
                     {
                         // OKキー音
                         this.audioManager.RequestPlay("se_system_ok");
                     }
-                    else if (param2 == 1)
+                    else if (param2 == (int)UserInterfaceMoveResult.Cancel)
                     {
                         // キャンセルキー音
                         this.audioManager.RequestPlay("se_system_cancel");
@@ -302,17 +302,17 @@ namespace SymphonyEngine
                 }
                 else if (param1 == 1)
                 {
-                    if (param2 == 0)
+                    if (param2 == (int)UserInterfaceListResult.Decide)
                     {
                         // OK決定音
                         this.audioManager.RequestPlay("se_system_ok");
                     }
-                    else if (param2 == 1)
+                    else if (param2 == (int)UserInterfaceListResult.Cancel)
                     {
                         // キャンセル音1
                         this.audioManager.RequestPlay("se_system_cancel");
                     }
-                    else if (param2 == 2)
+                    else if (param2 == (int)UserInterfaceListResult.Move)
                     {
                         // キャンセル音2
                         this.audioManager.RequestPlay("se_system_cancel");

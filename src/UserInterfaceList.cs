@@ -128,10 +128,10 @@ namespace SymphonyEngine
 					// Input 4 confirms with the absolute index; 5 is back. Both are reported even
 					// when the list is empty.
 					SendMessage(UserInterfaceMessage.Command, 0, select + display);
-					SendMessage(UserInterfaceMessage.Sound, 1, 0);
+					SendMessage(UserInterfaceMessage.Sound, 1, (int)UserInterfaceListResult.Decide);
 				} else if (param1 == 5) {
 					SendMessage(UserInterfaceMessage.Command, 1, 0);
-					SendMessage(UserInterfaceMessage.Sound, 1, 1);
+					SendMessage(UserInterfaceMessage.Sound, 1, (int)UserInterfaceListResult.Cancel);
 				} else {
 					// When everything fits, only the cursor moves. Otherwise the cursor moves to
 					// the window edge first, then the window scrolls.
@@ -170,7 +170,7 @@ namespace SymphonyEngine
 						// Sent only when the cursor or the window actually moved, so no sound
 						// plays at either end of the list.
 						SendMessage(UserInterfaceMessage.Command, 2, select + display);
-						SendMessage(UserInterfaceMessage.Sound, 1, 2);
+						SendMessage(UserInterfaceMessage.Sound, 1, (int)UserInterfaceListResult.Move);
 					}
 				}
 			}

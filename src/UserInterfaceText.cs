@@ -206,16 +206,16 @@ namespace SymphonyEngine
                 // enter
                 if (param1 == 4)
                 {
-                    // Enter sends command 0 and escape sends command 1. Both play sound 0,0. Other
+                    // Enter sends command 0 and escape sends command 1. Both play the Decide sound. Other
                     // inputs are ignored, so the text panel only confirms or cancels.
                     this.SendMessage(UserInterfaceMessage.Command, 0, 0);
-                    this.SendMessage(UserInterfaceMessage.Sound, 0, 0);
+                    this.SendMessage(UserInterfaceMessage.Sound, 0, (int)UserInterfaceMoveResult.Decide);
                 }
                 // escape
                 else if (param1 == 5)
                 {
                     this.SendMessage(UserInterfaceMessage.Command, 1, 0);
-                    this.SendMessage(UserInterfaceMessage.Sound, 0, 0);
+                    this.SendMessage(UserInterfaceMessage.Sound, 0, (int)UserInterfaceMoveResult.Decide);
                 }
             }
         }
