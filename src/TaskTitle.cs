@@ -112,7 +112,7 @@ namespace SymphonyEngine
             //Ｘボタンが押されたときはマーケットプレイスを表示する
             if (Guide.IsTrialMode)
             {
-                // X is the button that the store notice in Draw names. The
+                // The X button is taken here, matching the store notice in Draw. The
                 // press is used up even when the player is not signed in, so it does not reach the
                 // menu.
                 if (inputManager.GetStateDown() == (int)InputButton.X)

@@ -206,7 +206,7 @@ namespace SymphonyEngine
                 // enter
                 if (param1 == 4)
                 {
-                    // Enter sends command 0 and escape sends command 1. Both play the Decide sound. Other
+                    // Enter sends command 0 and escape sends command 1. Both play Decide. Other
                     // inputs are ignored, so the text panel only confirms or cancels.
                     this.SendMessage(UserInterfaceMessage.Command, 0, 0);
                     this.SendMessage(UserInterfaceMessage.Sound, 0, (int)UserInterfaceMoveResult.Decide);
